@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel;
+
 namespace Wizard
 {
     /// <summary>
@@ -14,5 +17,15 @@ namespace Wizard
         /// Gets or sets element's button state.
         /// </summary>
         NavigationElementState State { get; set; }
+
+        /// <summary>
+        /// Raised when the button is pressed, before the wizard navigates; cancelling stops it.
+        /// </summary>
+        event EventHandler<CancelEventArgs> Invoking;
+
+        /// <summary>
+        /// Raised after the wizard has carried out the button's navigation.
+        /// </summary>
+        event EventHandler Invoked;
     }
 }

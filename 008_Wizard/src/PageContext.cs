@@ -6,7 +6,7 @@ namespace Wizard
     /// Binds one page to its wizard. Once detached, the page can no longer read or change the
     /// wizard's buttons.
     /// </summary>
-    internal class PageContext : IPageContext
+    internal class PageContext : INavigationContext
     {
         private WizardControl _wizard;
 
@@ -128,6 +128,14 @@ namespace Wizard
         #region "Elements"
         public IPageElements Elements { get; }
         #endregion
+
+        /// <summary>
+        /// Forwarded to the wizard while this context is attached; ignored once detached.
+        /// </summary>
+        public void NavigateToNewPage(IPage page, bool staleNavigation = false)
+        {
+            Wizard?.NavigateToNewPage(page, staleNavigation);
+        }
 
         /// <summary>
         /// Cuts the link to the wizard. After this, IsContextValid is false and every element read

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 namespace Wizard
 {
@@ -86,6 +87,7 @@ namespace Wizard
                 switch (value)
                 {
                     case NavigationElementState.Enabled:
+                    case NavigationElementState.Visible:
                         _element.IsEnabled = true;
                         _element.IsVisible = true;
                         break;
@@ -106,6 +108,25 @@ namespace Wizard
                         throw new ArgumentException();
                 }
             }
+        }
+
+        public event EventHandler<CancelEventArgs> Invoking;
+
+        public event EventHandler Invoked;
+
+        /// <summary>
+        /// Returns false when a handler cancels the button's navigation.
+        /// </summary>
+        internal bool RaiseInvoking()
+        {
+            var args = new CancelEventArgs();
+            Invoking?.Invoke(this, args);
+            return !args.Cancel;
+        }
+
+        internal void RaiseInvoked()
+        {
+            Invoked?.Invoke(this, EventArgs.Empty);
         }
     }
 }
