@@ -14,7 +14,7 @@ namespace BrataVia.ViewModels
 	/// </summary>
 	internal class WizardWindowViewModel : Screen, IWizardWindowViewModel
 	{
-		public ObservableCollection<IPage> Pages { get; } = new ObservableCollection<IPage>();
+		public ObservableCollection<IPage> Pages { get; } = new PagesCollection<IPage>();
 
 		public string Title
 		{

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using QRCoder;
-using QRCoder.Xaml;
 using Wizard;
 
 namespace BrataVia.WizardPages.ViewModels
