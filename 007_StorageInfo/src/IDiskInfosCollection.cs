@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using System.Collections.Specialized;
+
+namespace StorageInfo
+{
+    public interface IDiskInfosCollection : IReadOnlyCollection<IDiskInfo>, INotifyCollectionChanged
+    {
+    }
+}
