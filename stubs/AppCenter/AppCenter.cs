@@ -43,7 +43,7 @@ namespace Microsoft.AppCenter
 			}
 		}
 
-		internal static string LogFolder =>
+		public static string LogFolder =>
 			Environment.GetEnvironmentVariable("APPCENTER_LOG_FOLDER") ??
 			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AppCenter", "Logs");
 
