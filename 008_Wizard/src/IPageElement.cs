@@ -24,7 +24,8 @@ namespace Wizard
         event EventHandler<CancelEventArgs> Invoking;
 
         /// <summary>
-        /// Raised after the wizard has carried out the button's navigation.
+        /// Raised after Invoking, while the page is still current; the wizard's own move follows
+        /// unless a handler navigates to a new page.
         /// </summary>
         event EventHandler Invoked;
     }

@@ -125,8 +125,9 @@ namespace Wizard
         }
 
         /// <summary>
-        /// The page's navigating event, then the element's Invoking; unless either cancels, the
-        /// navigation is carried out and Invoked is raised.
+        /// The page's navigating event, then the element's Invoking; unless either cancels, Invoked
+        /// is raised while the page is still current, and the wizard's own move is carried out
+        /// unless the page navigated in an Invoked handler.
         /// </summary>
         private void Invoke(Func<PageContext, bool> confirm, Func<IPageElements, IPageElement> element, Action navigate)
         {
@@ -142,8 +143,11 @@ namespace Wizard
                 return;
             }
 
-            navigate();
             pageElement.RaiseInvoked();
+            if (context == _pageContext)
+            {
+                navigate();
+            }
         }
 
         /// <summary>
