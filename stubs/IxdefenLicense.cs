@@ -1,8 +1,10 @@
 // Stand-in for the maker's licensing library and its licence server, which can't be had here. The
-// licence server always refuses: a serial number or activation ID that is well formed (four groups
-// of five letters or digits joined by dashes) leads to Progress, and the request behind Progress
-// is refused (LicenseRequestFailed with InvalidCode for activation and reactivation, a failed
-// request for deactivation). A code that isn't well formed gets its own prompt again.
+// licence server always refuses. A serial number or activation ID, also one answered again after
+// Back, leads to Progress when it is well formed (four groups of five letters or digits joined by
+// dashes) and to its own prompt again when not. The request behind Progress is refused: made with
+// the serial number, its task faults with "The licence server refused the request." and the next
+// element is Start; made with an activation ID, LicenseRequestFailed with requestResult
+// InvalidCode. Deactivation starts, then its request fails.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -95,6 +97,7 @@ namespace IxdefenLicense.Flow
 		private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
 		private FlowElement? _current;
 		private string _answeredPrompt;
+		private bool _activationIDRequest;
 		private bool _disposed;
 
 		internal LicenseFlow(FlowType flowType, ILicense license)
@@ -127,6 +130,7 @@ namespace IxdefenLicense.Flow
 			{
 				_current = null;
 				_answeredPrompt = null;
+				_activationIDRequest = false;
 			}
 		}
 
@@ -161,9 +165,15 @@ namespace IxdefenLicense.Flow
 				throw new InvalidOperationException("The licence server refused the deactivation request.");
 			}
 
-			if (_answeredPrompt == "activationID")
+			if (_answeredPrompt == "activationID" || _answeredPrompt == "serialNumber")
 			{
-				return IsWellFormed("activationID") ? FlowElement.Progress : FlowElement.ActivationIDPrompt;
+				if (!IsWellFormed(_answeredPrompt))
+				{
+					return _answeredPrompt == "activationID" ? FlowElement.ActivationIDPrompt : FlowElement.SerialNumberPrompt;
+				}
+
+				_activationIDRequest = _answeredPrompt == "activationID";
+				return FlowElement.Progress;
 			}
 
 			switch (_current)
@@ -174,8 +184,15 @@ namespace IxdefenLicense.Flow
 
 				case FlowElement.Progress:
 				case FlowElement.Start:
-					_properties["requestResult"] = RequestResult.InvalidCode;
-					return FlowElement.LicenseRequestFailed;
+					if (_activationIDRequest)
+					{
+						_properties["requestResult"] = RequestResult.InvalidCode;
+						return FlowElement.LicenseRequestFailed;
+					}
+
+					// The online request failed; the element after it is Start.
+					_current = FlowElement.LicenseRequestFailed;
+					throw new InvalidOperationException("The licence server refused the request.");
 
 				default:
 					return FlowElement.Start;

@@ -40,7 +40,7 @@ namespace DesktopExample
                     var productInfo = new ProductInformation(
                         "{00000000-0000-0000-0000-000000000000}",
                         "https://support.example.com/",
-                        "https://store.example.com/buy?serial={0}",
+                        "https://store.example.com/buy",
                         "https://store.example.com/upgrade?serial={0}");
                     var window = new WizardWindowView { DataContext = LicenseWizard.CreateWizardViewModel(new License(), productInfo) };
                     window.ShowDialog();
