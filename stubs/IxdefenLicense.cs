@@ -179,7 +179,6 @@ namespace IxdefenLicense.Flow
 			switch (_current)
 			{
 				case null:
-				case FlowElement.SerialNumberPrompt:
 					return IsWellFormed("serialNumber") ? FlowElement.Progress : FlowElement.SerialNumberPrompt;
 
 				case FlowElement.Progress:
