@@ -24,8 +24,8 @@ namespace Wizard
         event EventHandler<CancelEventArgs> Invoking;
 
         /// <summary>
-        /// Raised after Invoking, while the page is still current; the wizard's own move follows
-        /// unless a handler navigates to a new page.
+        /// Raised after Invoking, while the page is still current. The wizard's own move follows
+        /// only when the page has no handler here; a page that handles Invoked makes its own move.
         /// </summary>
         event EventHandler Invoked;
     }

@@ -124,9 +124,14 @@ namespace Wizard
             return !args.Cancel;
         }
 
-        internal void RaiseInvoked()
+        /// <summary>
+        /// Returns false when no handler is subscribed, so the wizard makes its own move.
+        /// </summary>
+        internal bool RaiseInvoked()
         {
-            Invoked?.Invoke(this, EventArgs.Empty);
+            var invoked = Invoked;
+            invoked?.Invoke(this, EventArgs.Empty);
+            return invoked != null;
         }
     }
 }

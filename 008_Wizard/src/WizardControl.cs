@@ -127,7 +127,8 @@ namespace Wizard
         /// <summary>
         /// The page's navigating event, then the element's Invoking; unless either cancels, Invoked
         /// is raised while the page is still current, and the wizard's own move is carried out
-        /// unless the page navigated in an Invoked handler.
+        /// only when the page has no Invoked handler on that element: a page that handles Invoked
+        /// makes its own move, at once or later.
         /// </summary>
         private void Invoke(Func<PageContext, bool> confirm, Func<IPageElements, IPageElement> element, Action navigate)
         {
@@ -143,8 +144,7 @@ namespace Wizard
                 return;
             }
 
-            pageElement.RaiseInvoked();
-            if (context == _pageContext)
+            if (!pageElement.RaiseInvoked())
             {
                 navigate();
             }
