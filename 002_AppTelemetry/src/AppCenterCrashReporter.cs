@@ -15,6 +15,7 @@ namespace AppTelemetry
 		private static TaskDialog _taskDialog;
 		private static readonly Dispatcher _mainThreadDispatcher = Dispatcher.CurrentDispatcher;
 		private static TaskDialogWindow _taskDialogWindow;
+		private static bool _sendChosen;
 
 		/// <summary>
 		/// Returns a task that completes with true only when the user picks Send; it stays pending
@@ -46,7 +47,7 @@ namespace AppTelemetry
 				abandonTimer.Stop();
 				StartTaskDialog();
 				// Returning true holds the report until NotifyUserConfirmation is called from the
-				// progress page.
+				// progress page, or on Don't Send.
 				return true;
 			};
 
@@ -110,17 +111,23 @@ namespace AppTelemetry
 				if (e.ButtonID == TaskDialogButtonID.Yes)
 				{
 					e.Cancelled = true;
+					_sendChosen = true;
 
 					ShowProgressPage();
+				}
+				else if (e.ButtonID == TaskDialogButtonID.No)
+				{
+					// The held report is dropped, so it is not offered again at the next start.
+					Crashes.NotifyUserConfirmation(UserConfirmation.DontSend);
 				}
 			};
 
 			_mainThreadDispatcher.BeginInvoke(new Action(() =>
 			{
-				var result = _taskDialog.Show();
-				// Show returns only when the last page is closed, so the result reflects the
-				// button that finally closed the dialog.
-				_taskCompletionSource.SetResult(result.ButtonResult == TaskDialogButtonID.Yes);
+				_taskDialog.Show();
+				// Show returns only when the last page is closed, which after Send is the Close
+				// button of the success or failure page, so the result is the user's choice.
+				_taskCompletionSource.SetResult(_sendChosen);
 			}));
 		}
 
