@@ -41,9 +41,15 @@ namespace BrataVia.WizardPages.ViewModels
 				{
 					OnUIThread(() =>
 					{
+						// A failed request ends on the error page.
+						if (t.IsFaulted)
+						{
+							_wizardWindowViewModel.IsBusy = false;
+							_navigationContext.NavigateToNewPage(new ErrorViewModel(string.Format(Properties.Resources.CouldntActivateHeader, _flowContext.ProductInfo.ProductName), t.Exception));
+						}
 						// If the flow returns this same prompt, the code was rejected. The busy
 						// state is lifted so the user can edit, go back or cancel.
-						if (t.Result == FlowElement.ActivationIDPrompt)
+						else if (t.Result == FlowElement.ActivationIDPrompt)
 						{
 							IsActivationIDInvalid = true;
 							_wizardWindowViewModel.IsBusy = false;

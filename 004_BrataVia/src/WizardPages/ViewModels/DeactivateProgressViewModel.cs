@@ -42,6 +42,14 @@ namespace BrataVia.WizardPages.ViewModels
             // After the user has seen the wizard page, do the actual deactivation.
             _flowContext.LicenseFlow.NextElementAsync().ContinueWith(t =>
             {
+                if (t.IsFaulted)
+                {
+                    // A failed request ends on the error page.
+                    Application.Current.Dispatcher.Invoke(() => navigationContext.NavigateToNewPage(new ErrorViewModel(
+                        string.Format(Properties.Resources.CouldntDeactivateInstruction, _flowContext.ProductInfo.ProductName), t.Exception)));
+                    return;
+                }
+
                 var newElement = t.Result.Value;
 
                 Application.Current.Dispatcher.Invoke(() =>

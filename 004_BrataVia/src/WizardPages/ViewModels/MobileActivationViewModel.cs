@@ -80,15 +80,17 @@ namespace BrataVia.WizardPages.ViewModels
                     _wizardWindowViewModel.IsBusy = false;
                 }
 
-                // Runs only when generation succeeded; after an exception the navigation buttons
-                // keep their earlier state.
+                // Runs only when generation succeeded; after an exception the error page below is
+                // shown instead.
                 OnUIThread(() =>
                 {
                     navigationContext.Elements.Back.State = NavigationElementState.Visible;
                     navigationContext.Elements.Next.State = NavigationElementState.Visible;
                     navigationContext.Elements.Cancel.State = NavigationElementState.Visible;
                 });
-            });
+            }).ContinueWith(t => OnUIThread(() => navigationContext.NavigateToNewPage(new ErrorViewModel(
+                string.Format(BrataVia.Properties.Resources.CouldntActivateHeader, _flowContext.ProductInfo.ProductName), t.Exception))),
+                TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public ImageSource QRCodeImage

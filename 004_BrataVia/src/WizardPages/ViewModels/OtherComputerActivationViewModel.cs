@@ -59,8 +59,8 @@ namespace BrataVia.WizardPages.ViewModels
                 SerialNumber = (string)_flowContext.LicenseFlow.GetProperty("serialNumber");
                 ComputerID = (string)_flowContext.LicenseFlow.GetProperty("computerID");
 
-                // If either property read throws, this line is never reached and the page stays
-                // busy.
+                // If either property read throws, this line is never reached; the error page
+                // below is shown instead.
                 _wizardWindowViewModel.IsBusy = false;
 
                 OnUIThread(() =>
@@ -69,7 +69,12 @@ namespace BrataVia.WizardPages.ViewModels
                     _navigationContext.Elements.Next.State = NavigationElementState.Visible;
                     _navigationContext.Elements.Cancel.State = NavigationElementState.Visible;
                 });
-            });
+            }).ContinueWith(t => OnUIThread(() =>
+            {
+                _wizardWindowViewModel.IsBusy = false;
+                _navigationContext.NavigateToNewPage(new ErrorViewModel(
+                    string.Format(BrataVia.Properties.Resources.CouldntActivateHeader, _flowContext.ProductInfo.ProductName), t.Exception));
+            }), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public string InstructionsText {

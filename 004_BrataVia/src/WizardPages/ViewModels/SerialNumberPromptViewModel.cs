@@ -52,7 +52,13 @@ namespace BrataVia.WizardPages.ViewModels
 				{
 					OnUIThread(() =>
 					{
-						if (t.Result == FlowElement.SerialNumberPrompt)
+						if (t.IsFaulted)
+						{
+							// the flow step failed, so show its error
+							_wizardWindowViewModel.IsBusy = false;
+							_navigationContext.NavigateToNewPage(new ErrorViewModel(string.Format(Properties.Resources.CouldntActivateHeader, _flowContext.ProductInfo.ProductName), t.Exception));
+						}
+						else if (t.Result == FlowElement.SerialNumberPrompt)
 						{
 							// the serial number was bogus, so let them try again
 							IsSerialNumberInvalid = true;
