@@ -74,8 +74,9 @@ namespace Storage
         }
 
         /// <summary>
-        /// The write lock is held across the await, so the callback must finish before any other
-        /// thread can read or write.
+        /// The write lock is held until the callback's task completes, so the callback must finish
+        /// before any other thread can read or write. The task is waited for on the thread that
+        /// took the lock, since only that thread can release it.
         /// </summary>
         public async Task InWriteAsync(Func<Task> callback)
         {
@@ -83,7 +84,7 @@ namespace Storage
 
             try
             {
-                await callback();
+                callback().GetAwaiter().GetResult();
             }
             finally
             {
