@@ -57,11 +57,12 @@ namespace StorageInfo
 
         protected virtual void Dispose(bool disposing)
         {
-            // The finalizer and Dispose release the same notification sources.
-            _diskInterfaceNotifications.Dispose();
-            _volumeInterfaceNotifications.Dispose();
+            // The finalizer and Dispose release the same notification sources; a constructor that
+            // failed part way leaves the later ones null.
+            _diskInterfaceNotifications?.Dispose();
+            _volumeInterfaceNotifications?.Dispose();
 
-            _shellDriveNotifications.Dispose();
+            _shellDriveNotifications?.Dispose();
         }
 
         public IVolumeInfosCollection VolumeInfos => _volumesInfosCollection;
