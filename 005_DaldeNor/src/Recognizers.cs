@@ -25,7 +25,7 @@ namespace DaldeNor
 						.HasDescendent(descendent =>
 							descendent.Recognize()
 							.IsClass(DeviceClasses.GUID_DEVCLASS_USB)
-							.HasHardwareIDWithAllFragments("VID8086", "PID15D4")
+							.HasHardwareIDWithAllFragments("VEN_8086", "DEV_15D4")
 							.HasDescendent(usbDescendent =>
 								usbDescendent.Recognize()
 									.IsClass(DeviceClasses.GUID_DEVCLASS_NET)
