@@ -8,14 +8,13 @@ namespace Parts.Tests
     public class AccessLockTests
     {
         [Fact]
-        public void InWriteAsyncReleasesTheWriteLockWhenTheCallbackResumesOnAnotherThread()
+        public async Task InWriteAsyncReleasesTheWriteLockWhenTheCallbackResumesOnAnotherThread()
         {
             using (var accessLock = new AccessLock())
             {
-                Task.Run(() => accessLock.InWriteAsync(() => Task.Factory.StartNew(() => Thread.Sleep(50), TaskCreationOptions.LongRunning)))
-                    .GetAwaiter().GetResult();
+                await Task.Run(() => accessLock.InWriteAsync(() => Task.Factory.StartNew(() => Thread.Sleep(50), TaskCreationOptions.LongRunning)));
 
-                Assert.True(Task.Run(() => accessLock.InWrite(() => true)).Wait(5000));
+                Assert.True(await Task.Run(() => accessLock.InWrite(() => true)));
             }
         }
     }
